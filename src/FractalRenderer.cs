@@ -1,0 +1,77 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace App.Video
+{
+	/// <summary>
+	/// Escape-time iteration counts in fixed point with 24 fraction bits, written as grey levels.
+	/// </summary>
+	internal class FractalRenderer : IVideoFormat
+	{
+		protected System.ValueType Target;
+
+		public FractalRenderer (ValueType a_d)
+		{
+			Target = a_d;
+		}
+	
+		protected static int ShiftBits = 24;	
+		private static long Get_24_BitFixedPointMode (double f) 
+		{
+			// Rounds by adding 0.5 before truncating. Example: 1.5 gives 0x1800000.
+			return (long) ((long) 0x1000000 * f + 0.5);}
+		protected static long FixedOne = 0x1000000;
+		/// <summary>
+		/// A point escapes once the squared magnitude exceeds 4.0.
+		/// </summary>
+		protected static long EscapeLimit = FixedOne * 4;
+
+		[return: MarshalAs(UnmanagedType.U1)]
+		public virtual bool Render ()
+		{
+			ValueType a_s = Target;
+
+			long lIm, lRe, lre2;
+			int lrow, lcol;
+			long lIm_start, lRe_start;
+			long lColor;
+			lIm_start = ((RenderParams) a_s).m_lStartReal;
+			lcol = ((RenderParams) a_s).m_lCount2;
+			for (; lcol >= 0; )
+			{
+				lRe_start = ((RenderParams) a_s).m_lStartIm;
+				lrow = ((RenderParams) a_s).m_lCount1;
+				for (; lrow >= 0; )
+				{
+					lRe = lIm_start;
+					lIm = lRe_start;
+					lColor = 0;
+					do
+					{
+						// Shifting by 23 instead of 24 doubles the product, giving 2·re·im.
+						long lTemp = (lRe * lIm) >> 23;
+						lIm = (lIm * lIm) >> 24;
+						lRe = (lRe * lRe) >> 24;
+						lre2 = lRe + lIm;
+						if (lre2 > EscapeLimit)
+						{break;}
+						lRe = lRe + (lIm_start - lIm);
+						lIm = lTemp + lRe_start;
+						lColor++;
+					}
+					while (lColor < 255);
+					((RenderParams) Target).m_RoPiccy.SetPixel (lcol, lrow, (int)lColor);
+					lRe_start = lRe_start + ((RenderParams) Target).m_lOffsetIm;
+					lrow--;
+				}
+				a_s = Target;
+				RenderParams a_d1 = (RenderParams) a_s;
+
+				lIm_start = lIm_start + a_d1.m_lOffsetReal;
+				// m_lEndCount1 must be positive, or the column counter never drops below zero.
+				lcol = lcol - a_d1.m_lEndCount1;
+			}
+			return true;
+		}
+	}
+}
