@@ -1,9 +1,8 @@
-using r.B;
-using ss.Serial.C;
 using System;
 using System.Collections.Concurrent;
 using System.IO.Ports;
 using System.Net.Sockets;
+using System.Runtime.InteropServices;
 using System.Xml.Serialization;
 namespace App.Video
 {
@@ -17,7 +16,7 @@ namespace App.Video
 		public int PositionX;
 		public int Height;
 		public int Kind;
-		public I Source;
+		public IVideoFormat Source;
 		public int Unit;
 		public int Gain;
 		public int Count;
@@ -28,7 +27,7 @@ namespace App.Video
 	/// Every setting is static, so all instances share one set of values. None is initialized here,
 	/// so each reads as 0 until it is assigned.
 	/// </summary>
-	internal class IVideoFormat : A
+	internal abstract class IVideoFormat : BenchmarkItem
 	{
 		public static double ScaleFactor;
 		public static double AspectRatio;
@@ -53,5 +52,17 @@ namespace App.Video
 		public static int EdgeAmount;
 		public static int FilterWidth;
 		public static int FadeTime;
+
+		/// <summary>
+		/// Reports a_Piccy's size and mean grey, and saves it when SpecialDataText names a file;
+		/// false when that save fails.
+		/// </summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+		protected static bool ReportPicture (BenchmarkRunner a_d, ImageBuffer a_Piccy)
+		{
+			a_d.SpecialDataValue = a_Piccy.GetPackedSize ();
+			a_d.m_iSpecialData2 = (int) a_Piccy.ComputeAverage ();
+			return null == a_d.SpecialDataText || a_Piccy.SaveToFile (a_d.SpecialDataText);
+		}
 	}
 }

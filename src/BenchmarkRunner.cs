@@ -237,6 +237,8 @@ namespace App.Video
 				wait[li] = new AutoResetEvent (false);
 				test_local[li].m_lThreadNumber = li;
 				test_local[li].m_lWeigth = 3;
+				// The sum of the weights of the run that is timed; recalibration sums it anew.
+				lWeigth_Real += test_local[li].m_lWeigth;
 				test_local[li].m_lNoRuns = lNoTestRuns;
 				test_local[li].m_RoAlgorithm = Workers[li];
 				test_local[li].m_WaitForStartSignal = mre;

@@ -146,8 +146,8 @@ namespace App.Video
 			tt = highReal_b * highReal_a;
 			highReal_res = tt;
 
-			/* Compute dl.  */
-			e = tt - highReal_res + lowReal_b * lowReal_a + lowReal_b * highReal_a + lowReal_a * highReal_b;
+			/* Compute dl: the fused multiply-add gives the rounding error of tt exactly.  */
+			e = System.Math.FusedMultiplyAdd (highReal_b, highReal_a, -highReal_res) + lowReal_b * lowReal_a + lowReal_b * highReal_a + lowReal_a * highReal_b;
 
 			// Folds the cross terms into the high product; Low keeps what the addition rounded
 			// off.
@@ -169,7 +169,8 @@ namespace App.Video
 
 			c = (ahi - bhi * c) * f + c;
 
-			e = alo + (ahi - bhi * c) - blo * c;
+			// The remainder is taken fused, or it rounds to 0 and the quotient keeps no low part.
+			e = alo + System.Math.FusedMultiplyAdd (-bhi, c, ahi) - blo * c;
 			d = e * f;
 			e = (e - bhi * d) * f + d;
 			d = e + c;

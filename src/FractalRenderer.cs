@@ -15,6 +15,17 @@ namespace App.Video
 			Target = a_d;
 		}
 	
+		/// <summary>
+		/// One worker per thread, each drawing its own 320 by 200 picture; the score counts pixels
+		/// per second, and the first worker's picture is reported.
+		/// </summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public static bool Execute (BenchmarkRunner a_d)
+		{
+			bool bOut = RunOnEachThread (a_d, 64000, () => new FractalRenderer (new RenderParams (0x00C80140, Get_24_BitFixedPointMode)));
+			return ReportPicture (a_d, ((RenderParams) ((FractalRenderer) a_d.Workers[0]).Target).m_RoPiccy) && bOut;
+		}
+
 		protected static int ShiftBits = 24;	
 		private static long Get_24_BitFixedPointMode (double f) 
 		{
@@ -27,7 +38,7 @@ namespace App.Video
 		protected static long EscapeLimit = FixedOne * 4;
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public virtual bool Render ()
+		public override bool Render ()
 		{
 			ValueType a_s = Target;
 

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 namespace App.Video
@@ -7,7 +8,7 @@ namespace App.Video
 	/// Integer, character and string routines over fixed constants. All state is per instance, so
 	/// each thread gets its own object.
 	/// </summary>
-	internal class SyntheticBenchmark : BenchmarkBase
+	internal class SyntheticBenchmark : BenchmarkItem
 	{
 		private int m_lNoRuns;
 		private long[,] m_Arr_2_Glob;
@@ -30,27 +31,89 @@ namespace App.Video
 			m_Arr_2_Glob = new long[64, 64];
 			m_Ptr_Glob = new RecordData ();
 			m_Next_Ptr_Glob = new RecordData ();
+			// A boxed record stands for a pointer: Unbox gives a reference into the box itself.
+			ref RecordData lPtr_Glob = ref Unsafe.Unbox<RecordData> (m_Ptr_Glob);
+			lPtr_Glob.Link = m_Next_Ptr_Glob;
+			lPtr_Glob.IntComponent = 3;
+			lPtr_Glob.Counter = 139;
+			lPtr_Glob.Total = 40;
+			lPtr_Glob.Text = "DHRYSTONE PROGRAM, SOME STRING";
+			m_Arr_2_Glob[8, 7] = 10;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool Execute (BenchmarkRunner a_d)
 		{
-			int lLocal = a_d.ThreadCount;
-			a_d.Workers = new SyntheticBenchmark[lLocal];
-			for (int l = 0; l < a_d.ThreadCount; l++)
+			// The same 64000 is passed to each worker, used to scale the result and reported as
+			// SpecialDataValue.
+			return RunOnEachThread (a_d, 64000, () => new SyntheticBenchmark (64000));
+		}
+
+		/// <summary>
+		/// m_lNoRuns passes of the main loop, through every routine.
+		/// </summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public override bool Render ()
+		{
+			long lInt_1_Loc, lInt_2_Loc, lInt_3_Loc = 0;
+			long lEnum_Loc;
+			string lStr_1_Loc = "DHRYSTONE PROGRAM, 1'ST STRING";
+			string lStr_2_Loc;
+			for (int lRun_Index = 1; lRun_Index <= m_lNoRuns; lRun_Index++)
 			{
-				// The same 64000 is passed to each worker, used to scale the result and reported
-				// as SpecialDataValue.
-				a_d.Workers[l] = new SyntheticBenchmark (64000);
+				Proc_5 ();
+				Proc_4 ();
+				lInt_1_Loc = 2;
+				lInt_2_Loc = 3;
+				lStr_2_Loc = "DHRYSTONE PROGRAM, 2'ND STRING";
+				lEnum_Loc = 71;
+				m_Bool_Glob = !Func_2 (lStr_1_Loc, lStr_2_Loc);
+				while (lInt_1_Loc < lInt_2_Loc)
+				{
+					lInt_3_Loc = 5 * lInt_1_Loc - lInt_2_Loc;
+					lInt_3_Loc = Proc_7 (lInt_1_Loc, lInt_2_Loc);
+					lInt_1_Loc = lInt_1_Loc + 1;
+				}
+				Proc_8 (m_Arr_1_Glob, m_Arr_2_Glob, lInt_1_Loc, lInt_3_Loc);
+				Proc_1 (m_Ptr_Glob);
+				for (char lCh_Index = 'A'; lCh_Index <= m_Ch_2_Glob; lCh_Index++)
+				{
+					if (lEnum_Loc == Func_1 (lCh_Index, 'C'))
+					{
+						lEnum_Loc = Proc_6 (3, lEnum_Loc);
+						lStr_2_Loc = "DHRYSTONE PROGRAM, 3'RD STRING";
+						lInt_2_Loc = lRun_Index;
+						m_Int_Glob = lRun_Index;
+					}
+				}
+				lInt_2_Loc = lInt_2_Loc * lInt_1_Loc;
+				lInt_1_Loc = lInt_2_Loc / lInt_3_Loc;
+				lInt_2_Loc = 7 * (lInt_2_Loc - lInt_3_Loc) - lInt_1_Loc;
+				lInt_1_Loc = Proc_2 (lInt_1_Loc);
 			}
+			return true;
+		}
 
-			bool bOut = a_d.RunBenchmark ();
-
-			// Must follow RunBenchmark, since it multiplies the score that run produced.
-			a_d.ScaleResult (64000.0);
-			a_d.SpecialDataValue = 64000;
-
-			return bOut;
+		private void Proc_1 (System.ValueType Ptr_Val_Par)
+		{
+			ref RecordData lPtr_Val_Par = ref Unsafe.Unbox<RecordData> (Ptr_Val_Par);
+			ref RecordData lNext_Record = ref Unsafe.Unbox<RecordData> (lPtr_Val_Par.Link);
+			lNext_Record = (RecordData) m_Ptr_Glob;
+			lPtr_Val_Par.Total = 5;
+			lNext_Record.Total = lPtr_Val_Par.Total;
+			lNext_Record.Link = lPtr_Val_Par.Link;
+			lNext_Record.Link = Proc_3 (lNext_Record.Link);
+			if (3 == lNext_Record.IntComponent)
+			{
+				lNext_Record.Total = 6;
+				lNext_Record.Counter = Proc_6 (lPtr_Val_Par.Counter, lNext_Record.Counter);
+				lNext_Record.Link = ((RecordData) m_Ptr_Glob).Link;
+				lNext_Record.Total = Proc_7 (lNext_Record.Total, 10);
+			}
+			else
+			{
+				lPtr_Val_Par = (RecordData) lPtr_Val_Par.Link;
+			}
 		}
 
 		private long Proc_2 (long Int_Par_Ref)
@@ -62,6 +125,16 @@ namespace App.Video
 				Int_Par_Ref = lInt_Loc - m_Int_Glob;
 			}
 			return Int_Par_Ref;
+		}
+
+		private System.ValueType Proc_3 (System.ValueType Ptr_Ref_Par)
+		{
+			if (null != m_Ptr_Glob)
+			{
+				Ptr_Ref_Par = ((RecordData) m_Ptr_Glob).Link;
+			}
+			Unsafe.Unbox<RecordData> (m_Ptr_Glob).Total = Proc_7 (10, m_Int_Glob);
+			return Ptr_Ref_Par;
 		}
 
 		private void Proc_4 ()
