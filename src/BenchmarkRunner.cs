@@ -207,8 +207,9 @@ namespace App.Video
 			lbOut = true;
 			TimerFrequency = System.Diagnostics.Stopwatch.Frequency;
 
-			ManualResetEvent mre = new ManualResetEvent (false);
-			ManualResetEvent OperationComplete = new ManualResetEvent (false);
+			// Disposed as RunBenchmark returns, after the threads are joined.
+			using ManualResetEvent mre = new ManualResetEvent (false);
+			using ManualResetEvent OperationComplete = new ManualResetEvent (false);
 			int lThreadCount_Local = ThreadCount;
 			wait = new EventWaitHandle[lThreadCount_Local];
 			BenchmarkWorker[] test_local = new BenchmarkWorker[lThreadCount_Local];
@@ -323,6 +324,7 @@ namespace App.Video
 				try
 				{
 					RoThreads[li].Join ();
+					wait[li].Dispose ();
 				}
 				catch (System.Exception)
 				{
@@ -361,7 +363,8 @@ namespace App.Video
 				EventWaitHandle[] temp = new EventWaitHandle[
 					lUpperBound];
 				Array.Copy (waitHandles, li, temp, 0, lUpperBound);
-				lbResult = EventWaitHandle.WaitAll (temp, timeOut);
+				// A timeout in any chunk fails the whole wait, but every chunk is still waited for.
+				lbResult = EventWaitHandle.WaitAll (temp, timeOut) && (0 == li || lbResult);
 			}
 			return lbResult;
 		}
