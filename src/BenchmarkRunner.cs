@@ -24,7 +24,7 @@ namespace App.Video
 		public bool HasFastPath;
 		public string SpecialDataText;
 		public int SpecialDataValue;
-		public int m_iSpecialData2;
+		public int SpecialDataCount;
 		public bool IsHighLoad;
 		public int PriorityLevel;
 		public uint Threshold;
@@ -48,7 +48,7 @@ namespace App.Video
 			Threshold = 0;
 			Percentage = 0;
 			TimerFrequency = 0;
-			m_iSpecialData2 = 0;
+			SpecialDataCount = 0;
 			SpecialDataValue = 0;
 			ResultScore = 0.0;
 		}
@@ -130,7 +130,7 @@ namespace App.Video
 
 		public int GetSpecialDataCount ()
 		{
-			return m_iSpecialData2;
+			return SpecialDataCount;
 		}
 
 		public string GetSpecialDataStr ()
@@ -187,18 +187,17 @@ namespace App.Video
 		public bool RunBenchmark ()
 		{
 			long lTimeNeeded = 0x0;
-			int lThreadCount;
+			int lNoTestRuns;
 			if (!IsHighLoad)
 			{
-				lThreadCount = 1;
+				lNoTestRuns = 1;
 			}
 			else
 			{
-				lThreadCount = 3;
+				lNoTestRuns = 3;
 			}
 			// One timed run normally, three under high load. The weights are recalibrated between
 			// runs only, so the last run uses them.
-			int lNoTestRuns = lThreadCount;
 			int li;
 			Thread[] RoThreads;
 			EventWaitHandle[] wait;
@@ -208,11 +207,11 @@ namespace App.Video
 			TimerFrequency = System.Diagnostics.Stopwatch.Frequency;
 
 			// Disposed as RunBenchmark returns, after the threads are joined.
-			using ManualResetEvent mre = new ManualResetEvent (false);
+			using ManualResetEvent StartSignal = new ManualResetEvent (false);
 			using ManualResetEvent OperationComplete = new ManualResetEvent (false);
 			int lThreadCount_Local = ThreadCount;
 			wait = new EventWaitHandle[lThreadCount_Local];
-			BenchmarkWorker[] test_local = new BenchmarkWorker[lThreadCount_Local];
+			BenchmarkWorker[] lWorkers = new BenchmarkWorker[lThreadCount_Local];
 			RoThreads = new Thread[lThreadCount_Local];
 
 			ThreadPriority lSavedPriority = Thread.CurrentThread.Priority;
@@ -234,21 +233,20 @@ namespace App.Video
 			// change while threads are being created.
 			for (li = 0; li < ThreadCount; li++)
 			{
-				test_local[li] = new BenchmarkWorker ();
+				lWorkers[li] = new BenchmarkWorker ();
 				wait[li] = new AutoResetEvent (false);
-				test_local[li].m_lThreadNumber = li;
-				test_local[li].m_lWeigth = 3;
+				lWorkers[li].m_lThreadNumber = li;
+				lWorkers[li].m_lWeigth = 3;
 				// The sum of the weights of the run that is timed; recalibration sums it anew.
-				lWeigth_Real += test_local[li].m_lWeigth;
-				test_local[li].m_lNoRuns = lNoTestRuns;
-				test_local[li].m_RoAlgorithm = Workers[li];
-				test_local[li].m_WaitForStartSignal = mre;
-				test_local[li].m_OperationCompleteSignal = OperationComplete;
-				test_local[li].m_ReadySignal = wait[li];
-				test_local[li].m_bAffinity = true;
-				test_local[li].m_bFirst = true;
-				ThreadStart current_delegate = new ThreadStart (test_local[li].Run);
-				RoThreads[li] = new Thread (current_delegate);
+				lWeigth_Real += lWorkers[li].m_lWeigth;
+				lWorkers[li].m_lNoRuns = lNoTestRuns;
+				lWorkers[li].m_RoAlgorithm = Workers[li];
+				lWorkers[li].m_WaitForStartSignal = StartSignal;
+				lWorkers[li].m_OperationCompleteSignal = OperationComplete;
+				lWorkers[li].m_ReadySignal = wait[li];
+				lWorkers[li].m_bAffinity = true;
+				lWorkers[li].m_bFirst = true;
+				RoThreads[li] = new Thread (lWorkers[li].Run);
 
 				if (PriorityLevel != 0)
 				{
@@ -266,16 +264,16 @@ namespace App.Video
 				{
 					// Waits until every worker has signalled ready before the clock starts; this
 					// first wait's result is ignored.
-					WaitAllChunked (wait, 300000);
+					WaitAllChunked (wait, WaitTimeoutMs);
 					OperationComplete.Reset ();
 					ls1 = Stopwatch.GetTimestamp ();
-					mre.Set ();
+					StartSignal.Set ();
 					// A timeout here makes lbOut false and ends the loop after this run.
-					lbOut = WaitAllChunked (wait, 300000);
+					lbOut = WaitAllChunked (wait, WaitTimeoutMs);
 					lTimeNeeded = Stopwatch.GetTimestamp () - ls1;
 					// The start gate is closed before completion is signalled, so anything woken
-					// by OperationComplete already sees mre reset.
-					mre.Reset ();
+					// by OperationComplete already sees StartSignal reset.
+					StartSignal.Reset ();
 					OperationComplete.Set ();
 					if (lIterationCount < lNoTestRuns)
 					{
@@ -287,21 +285,21 @@ namespace App.Video
 								// Seconds per weight unit; the new weight is chosen so the next
 								// run lasts about ScaleFactor seconds. Example: 0.5 s at weight 3
 								// gives 1/6 s per unit, and 30 / (1/6) = 180.
-								double dll = (double)lTimeNeeded / TimerFrequency / test_local[li].m_lWeigth;
-								int ll_Local = (int)(ScaleFactor / dll);
+								double ldSecondsPerUnit = (double)lTimeNeeded / TimerFrequency / lWorkers[li].m_lWeigth;
+								int lUnits = (int)(ScaleFactor / ldSecondsPerUnit);
 								int lWeigth_Local;
-								if (ll_Local >= 1)
+								if (lUnits >= 1)
 								{
-									lWeigth_Local = ll_Local;
+									lWeigth_Local = lUnits;
 								}
 								else
 								{
 									lWeigth_Local = 1;
 								}
-								test_local[li].m_lWeigth = lWeigth_Local;
+								lWorkers[li].m_lWeigth = lWeigth_Local;
 							}
 							// Sum of all threads' weights, used by the final score.
-							lWeigth_Real += test_local[li].m_lWeigth;
+							lWeigth_Real += lWorkers[li].m_lWeigth;
 						}
 					}
 					lIterationCount++;
@@ -347,18 +345,18 @@ namespace App.Video
 		{
 			bool lbResult = false;
 			int li;
-			int lZanzahl = waitHandles.Length;
-			for (li = 0; li < lZanzahl; li += 64)
+			int lHandleCount = waitHandles.Length;
+			for (li = 0; li < lHandleCount; li += WaitChunkSize)
 			{
-				int lLocal1 = lZanzahl - li;
+				int lRemaining = lHandleCount - li;
 				int lUpperBound;
-				if (lLocal1 >= 64)
+				if (lRemaining >= WaitChunkSize)
 				{
-					lUpperBound = 64;
+					lUpperBound = WaitChunkSize;
 				}
 				else
 				{
-					lUpperBound = lLocal1;
+					lUpperBound = lRemaining;
 				}
 				EventWaitHandle[] temp = new EventWaitHandle[
 					lUpperBound];

@@ -61,7 +61,7 @@ namespace App.Video
 		protected static bool ReportPicture (BenchmarkRunner a_d, ImageBuffer a_Piccy)
 		{
 			a_d.SpecialDataValue = a_Piccy.GetPackedSize ();
-			a_d.m_iSpecialData2 = (int) a_Piccy.ComputeAverage ();
+			a_d.SpecialDataCount = (int) a_Piccy.ComputeAverage ();
 			return null == a_d.SpecialDataText || a_Piccy.SaveToFile (a_d.SpecialDataText);
 		}
 	}
