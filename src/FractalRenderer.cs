@@ -30,7 +30,7 @@ namespace App.Video
 		private static long Get_24_BitFixedPointMode (double f) 
 		{
 			// Rounds by adding 0.5 before truncating. Example: 1.5 gives 0x1800000.
-			return (long) ((long) 0x1000000 * f + 0.5);}
+			return (long) (FixedOne * f + 0.5);}
 		protected static long FixedOne = 0x1000000;
 		/// <summary>
 		/// A point escapes once the squared magnitude exceeds 4.0.
@@ -40,47 +40,44 @@ namespace App.Video
 		[return: MarshalAs(UnmanagedType.U1)]
 		public override bool Render ()
 		{
-			ValueType a_s = Target;
-
 			long lIm, lRe, lre2;
 			int lrow, lcol;
-			long lIm_start, lRe_start;
+			long lRe_start, lIm_start;
 			long lColor;
-			lIm_start = ((RenderParams) a_s).m_lStartReal;
-			lcol = ((RenderParams) a_s).m_lCount2;
+			lRe_start = ((RenderParams) Target).m_lStartReal;
+			lcol = ((RenderParams) Target).m_lCount2;
 			for (; lcol >= 0; )
 			{
-				lRe_start = ((RenderParams) a_s).m_lStartIm;
-				lrow = ((RenderParams) a_s).m_lCount1;
+				lIm_start = ((RenderParams) Target).m_lStartIm;
+				lrow = ((RenderParams) Target).m_lCount1;
 				for (; lrow >= 0; )
 				{
-					lRe = lIm_start;
-					lIm = lRe_start;
+					lRe = lRe_start;
+					lIm = lIm_start;
 					lColor = 0;
 					do
 					{
-						// Shifting by 23 instead of 24 doubles the product, giving 2·re·im.
-						long lTemp = (lRe * lIm) >> 23;
-						lIm = (lIm * lIm) >> 24;
-						lRe = (lRe * lRe) >> 24;
+						// Shifting by one bit less doubles the product, giving 2·re·im.
+						long lTemp = (lRe * lIm) >> (ShiftBits - 1);
+						lIm = (lIm * lIm) >> ShiftBits;
+						lRe = (lRe * lRe) >> ShiftBits;
 						lre2 = lRe + lIm;
 						if (lre2 > EscapeLimit)
 						{break;}
-						lRe = lRe + (lIm_start - lIm);
-						lIm = lTemp + lRe_start;
+						lRe = lRe + (lRe_start - lIm);
+						lIm = lTemp + lIm_start;
 						lColor++;
 					}
 					while (lColor < 255);
 					((RenderParams) Target).m_RoPiccy.SetPixel (lcol, lrow, (int)lColor);
-					lRe_start = lRe_start + ((RenderParams) Target).m_lOffsetIm;
+					lIm_start = lIm_start + ((RenderParams) Target).m_lOffsetIm;
 					lrow--;
 				}
-				a_s = Target;
-				RenderParams a_d1 = (RenderParams) a_s;
+				RenderParams lParams = (RenderParams) Target;
 
-				lIm_start = lIm_start + a_d1.m_lOffsetReal;
+				lRe_start = lRe_start + lParams.m_lOffsetReal;
 				// m_lEndCount1 must be positive, or the column counter never drops below zero.
-				lcol = lcol - a_d1.m_lEndCount1;
+				lcol = lcol - lParams.m_lEndCount1;
 			}
 			return true;
 		}

@@ -29,7 +29,7 @@ namespace App.Video
 	
 		private static long Get_48_BitFixedPointMode (double f) 
 		{
-			return (long)((double)0x1000000000000 * f + 0.5);
+			return (long) (FixedOne * f + 0.5);
 		}
 
 		protected static long FixedOne = 0x1000000000000L;
