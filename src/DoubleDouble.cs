@@ -137,23 +137,21 @@ namespace App.Video
 			double lowReal_a = a.Low;
 			double highReal_a = a.High;
 			double highReal_res;
-			double lowReal_res;
 			double lowReal_b = b.Low;
 			double highReal_b = b.High;
 			DoubleDouble rv;
 
 			/* Compute dh.  */
 			tt = highReal_b * highReal_a;
-			highReal_res = tt;
 
 			/* Compute dl: the fused multiply-add gives the rounding error of tt exactly.  */
-			e = System.Math.FusedMultiplyAdd (highReal_b, highReal_a, -highReal_res) + lowReal_b * lowReal_a + lowReal_b * highReal_a + lowReal_a * highReal_b;
+			e = System.Math.FusedMultiplyAdd (highReal_b, highReal_a, -tt) + lowReal_b * lowReal_a + lowReal_b * highReal_a + lowReal_a * highReal_b;
 
 			// Folds the cross terms into the high product; Low keeps what the addition rounded
 			// off.
-			lowReal_res = e + tt;
-			rv.High = lowReal_res;
-			rv.Low = highReal_res - lowReal_res + e;
+			highReal_res = e + tt;
+			rv.High = highReal_res;
+			rv.Low = tt - highReal_res + e;
 			return rv;
 		}
 
@@ -184,45 +182,27 @@ namespace App.Video
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool operator == (DoubleDouble lhs, DoubleDouble rhs)
 		{
-			int lLocal;
-			lLocal = ((lhs.High == rhs.High) && (lhs.Low == rhs.Low) ? 1 : 0);
-			return (byte) lLocal != 0;
+			return (lhs.High == rhs.High) && (lhs.Low == rhs.Low);
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool operator != (DoubleDouble lhs, DoubleDouble rhs)
 		{
-			int lLocal;
-			lLocal = ! (lhs == rhs) ? 1 : 0;
-			return (byte) lLocal != 0;
+			return ! (lhs == rhs);
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool operator < (DoubleDouble lhs, double rhs)
 		{
-			int lLocal;
 			// Comparisons against a plain double look only at High.
-			lLocal = (lhs.High < rhs ? 1 : 0);
-			return (byte)lLocal != 0;
+			return lhs.High < rhs;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool operator < (DoubleDouble lhs, DoubleDouble rhs)
 		{
-			int lLocal;
-			double lll0;
-			double ll1 = lhs.High;
-			lll0 = rhs.High;
 			// Orders by High first, and by Low only when the High parts are equal.
-			if (!(ll1 < lll0) && ((ll1 != lll0) || !(lhs.Low < rhs.Low)))
-			{
-				lLocal = 0;
-			}
-			else
-			{
-				lLocal = 1;
-			}
-			return (byte) lLocal != 0;
+			return (lhs.High < rhs.High) || ((lhs.High == rhs.High) && (lhs.Low < rhs.Low));
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
@@ -234,9 +214,7 @@ namespace App.Video
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool operator > (DoubleDouble lhs, double rhs)
 		{
-			int lLocal;
-			lLocal = (lhs.High > rhs ? 1 : 0);
-			return (byte)lLocal != 0;
+			return lhs.High > rhs;
 		}
 	}
 }
