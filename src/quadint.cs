@@ -20,17 +20,15 @@ namespace App.Video
 
 		public quadint (Int64 a)
 		{
-			int lHelp;
 			// Sign-extends, so -1 becomes all ones in both halves.
 			if (a < 0)
 			{
-				lHelp = -1;
+				High = -1;
 			}
 			else
 			{
-				lHelp = 0;
+				High = 0;
 			}
-			High = lHelp;
 			Low = (UInt64) a;
 		}
 
@@ -42,11 +40,9 @@ namespace App.Video
 
 		public static explicit operator quadint (Int64 u)
 		{
-			int lLocal;
 			quadint rv;
 
-			lLocal = ((u) < 0 ? -1 : 0);
-			rv.High = lLocal;
+			rv.High = u < 0 ? -1 : 0;
 			rv.Low = (UInt64) u;
 
 			return rv;
@@ -141,30 +137,30 @@ namespace App.Video
 		/// </summary>
 		public static quadint operator << (quadint a, int n)
 		{
-			UInt64 ull0, ull1;
+			UInt64 lLow, lCarry;
 			quadint rv = a;
 			if (n > 0)
 			{
-				ull0 = rv.Low;
-				ull1 = (UInt64)(ull0 >> (64 - n));
-				rv.Low = ull0 << n;
-				rv.High = (rv.High << n) | (Int64)(ull1);
+				lLow = rv.Low;
+				lCarry = lLow >> (64 - n);
+				rv.Low = lLow << n;
+				rv.High = (rv.High << n) | (Int64)(lCarry);
 			}
 			return rv;
 		}
 
 		public static quadint operator >> (quadint a, int n)
 		{
-			Int64 lull0;
-			UInt64 ull0;
+			Int64 lHigh;
+			UInt64 lCarry;
 			quadint rv = a;
 			if (n > 0)
 			{
-				lull0 = rv.High;
-				ull0 = (UInt64)(lull0 << (64 - n));
+				lHigh = rv.High;
+				lCarry = (UInt64)(lHigh << (64 - n));
 				// An arithmetic shift on High keeps the sign bits.
-				rv.High = lull0 >> n;
-				rv.Low = (rv.Low >> n) | ull0;
+				rv.High = lHigh >> n;
+				rv.Low = (rv.Low >> n) | lCarry;
 			}
 			return rv;
 		}
@@ -172,64 +168,39 @@ namespace App.Video
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool operator == (quadint lhs, quadint rhs)
 		{
-			int lLocal;
-
-			lLocal = ((lhs.High == rhs.High) && (lhs.Low == rhs.Low) ? 1 : 0);
-			return (byte) lLocal != 0;
+			return (lhs.High == rhs.High) && (lhs.Low == rhs.Low);
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool operator != (quadint lhs, quadint rhs)
 		{
-
-			int lLocal;
-
-			lLocal = ! (lhs == rhs) ? 1 : 0;
-			return (byte) lLocal != 0;
+			return ! (lhs == rhs);
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool operator < (quadint lhs, Int64 rhs)
 		{
-
-			int lLocal;
-
-			lLocal = (rhs < 0 ? -1 : 0);
 			quadint lRight;
-			lRight.High = lLocal;
+			lRight.High = rhs < 0 ? -1 : 0;
 			lRight.Low = (UInt64) rhs;
-			return (lhs < (lRight));
+			return lhs < lRight;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool operator < (quadint lhs, quadint rhs)
 		{
-			int lLocal;
-			Int64 lll0;
-			Int64 ll1 = lhs.High;
-			lll0 = rhs.High;
 			// High is compared as signed; Low is compared as unsigned only when the High parts are
 			// equal.
-			if ((ll1 >= lll0) && ((ll1 != lll0) || (lhs.Low >= rhs.Low)))
-			{
-				lLocal = 0;
-			}
-			else
-			{
-				lLocal = 1;
-			}
-			return (byte) lLocal != 0;
+			return (lhs.High < rhs.High) || ((lhs.High == rhs.High) && (lhs.Low < rhs.Low));
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool operator > (quadint lhs, Int64 rhs)
 		{
-			int lLocal;
-			lLocal = (rhs < 0 ? -1 : 0);
 			quadint lRight;
-			lRight.High = lLocal;
+			lRight.High = rhs < 0 ? -1 : 0;
 			lRight.Low = (UInt64) rhs;
-			return (lRight) < lhs;
+			return lRight < lhs;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
