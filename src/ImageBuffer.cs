@@ -42,17 +42,17 @@ namespace App.Video
 		{
 			int li, lj, lHelp;
 			double ldGrey;
-			int m_iHeight_Local = Height;
-			int m_iWidth_Local = Width;
-			byte[] m_RoData_Local = Pixels;
-			double ldNumberPixels = m_iWidth_Local * m_iHeight_Local;
+			int lHeight = Height;
+			int lWidth = Width;
+			byte[] lPixels = Pixels;
+			double ldNumberPixels = lWidth * lHeight;
 			ldGrey = 0.0;
-			for (li = 0; li < m_iHeight_Local; li++)
+			for (li = 0; li < lHeight; li++)
 			{
-				lHelp = li * m_iWidth_Local;
-				for (lj = 0; lj < m_iWidth_Local; lj++)
+				lHelp = li * lWidth;
+				for (lj = 0; lj < lWidth; lj++)
 				{
-					ldGrey += m_RoData_Local[lHelp + lj];
+					ldGrey += lPixels[lHelp + lj];
 				}
 			}
 			// A zero-sized buffer gives 0/0, which is NaN.
@@ -67,15 +67,13 @@ namespace App.Video
 			try
 			{
 				sw = System.IO.File.Create (sOutFileName);
-				byte[] bHelper;
 				byte[] bWidth = BitConverter.GetBytes (Width);
 				byte[] bHeight = BitConverter.GetBytes (Height);
 				// The layout is height, then width, each 4 bytes in machine byte order, then the
 				// raw pixel bytes.
 				sw.Write (bHeight, 0, bHeight.Length);
 				sw.Write (bWidth, 0, bWidth.Length);
-				bHelper = Pixels;
-				sw.Write (bHelper, 0, bHelper.Length);
+				sw.Write (Pixels, 0, Pixels.Length);
 			}
 
 			catch (System.Exception)
@@ -87,7 +85,7 @@ namespace App.Video
 			{
 				if (null != sw)
 				{
-					((System.IDisposable)sw).Dispose();
+					sw.Dispose ();
 				}
 			}
 			return bOut;
