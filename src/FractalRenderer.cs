@@ -45,11 +45,11 @@ namespace App.Video
 			long lRe_start, lIm_start;
 			long lColor;
 			lRe_start = ((RenderParams) Target).m_lStartReal;
-			lcol = ((RenderParams) Target).m_lCount2;
+			lcol = ((RenderParams) Target).m_lLastColumn;
 			for (; lcol >= 0; )
 			{
 				lIm_start = ((RenderParams) Target).m_lStartIm;
-				lrow = ((RenderParams) Target).m_lCount1;
+				lrow = ((RenderParams) Target).m_lLastRow;
 				for (; lrow >= 0; )
 				{
 					lRe = lRe_start;
@@ -76,8 +76,8 @@ namespace App.Video
 				RenderParams lParams = (RenderParams) Target;
 
 				lRe_start = lRe_start + lParams.m_lOffsetReal;
-				// m_lEndCount1 must be positive, or the column counter never drops below zero.
-				lcol = lcol - lParams.m_lEndCount1;
+				// m_lColumnStep must be positive, or the column counter never drops below zero.
+				lcol = lcol - lParams.m_lColumnStep;
 			}
 			return true;
 		}

@@ -4,7 +4,7 @@ namespace App.Video
 {
 	/// <summary>
 	/// The window and picture of one fixed-point renderer, boxed in its Target. Render walks the
-	/// columns from m_lCount2 and the rows from m_lCount1 down to 0.
+	/// columns from m_lLastColumn and the rows from m_lLastRow down to 0.
 	/// </summary>
 	internal struct RenderParams
 	{
@@ -12,9 +12,9 @@ namespace App.Video
 		public long m_lStartIm;
 		public long m_lOffsetReal;
 		public long m_lOffsetIm;
-		public int m_lCount1;
-		public int m_lCount2;
-		public int m_lEndCount1;
+		public int m_lLastRow;
+		public int m_lLastColumn;
+		public int m_lColumnStep;
 		public ImageBuffer m_RoPiccy;
 
 		/// <summary>
@@ -25,9 +25,9 @@ namespace App.Video
 		public RenderParams (int aiWidthHeight, Func<double, long> a_ToFixed)
 		{
 			m_RoPiccy = new ImageBuffer (aiWidthHeight);
-			m_lCount1 = m_RoPiccy.Height - 1;
-			m_lCount2 = m_RoPiccy.Width - 1;
-			m_lEndCount1 = 1;
+			m_lLastRow = m_RoPiccy.Height - 1;
+			m_lLastColumn = m_RoPiccy.Width - 1;
+			m_lColumnStep = 1;
 			m_lStartReal = a_ToFixed (1.0);
 			m_lOffsetReal = a_ToFixed (-3.0 / m_RoPiccy.Width);
 			m_lStartIm = a_ToFixed (-1.25);

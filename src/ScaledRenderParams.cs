@@ -9,9 +9,9 @@ namespace App.Video
 		public DoubleDouble m_StartIm;
 		public DoubleDouble m_OffsetReal;
 		public DoubleDouble m_OffsetIm;
-		public int m_lCount1;
-		public int m_lCount2;
-		public int m_lEndCount1;
+		public int m_lLastRow;
+		public int m_lLastColumn;
+		public int m_lColumnStep;
 		public ImageBuffer m_RoPiccy;
 
 		/// <summary>
@@ -20,9 +20,9 @@ namespace App.Video
 		public ScaledRenderParams (int aiWidthHeight)
 		{
 			m_RoPiccy = new ImageBuffer (aiWidthHeight);
-			m_lCount1 = m_RoPiccy.Height - 1;
-			m_lCount2 = m_RoPiccy.Width - 1;
-			m_lEndCount1 = 1;
+			m_lLastRow = m_RoPiccy.Height - 1;
+			m_lLastColumn = m_RoPiccy.Width - 1;
+			m_lColumnStep = 1;
 			m_StartReal = new DoubleDouble (1.0);
 			m_OffsetReal = new DoubleDouble (-3.0) / new DoubleDouble ((double) m_RoPiccy.Width);
 			m_StartIm = new DoubleDouble (-1.25);

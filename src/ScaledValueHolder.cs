@@ -37,10 +37,10 @@ namespace App.Video
 			ScaledRenderParams lParams = (ScaledRenderParams) Source;
 			DoubleDouble lIm, lRe, lTemp;
 			DoubleDouble lRe_start = lParams.m_StartReal;
-			for (int lcol = lParams.m_lCount2; lcol >= 0; lcol -= lParams.m_lEndCount1)
+			for (int lcol = lParams.m_lLastColumn; lcol >= 0; lcol -= lParams.m_lColumnStep)
 			{
 				DoubleDouble lIm_start = lParams.m_StartIm;
-				for (int lrow = lParams.m_lCount1; lrow >= 0; lrow--)
+				for (int lrow = lParams.m_lLastRow; lrow >= 0; lrow--)
 				{
 					lRe = lRe_start;
 					lIm = lIm_start;

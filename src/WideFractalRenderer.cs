@@ -52,10 +52,10 @@ namespace App.Video
 			RenderParams lParams = (RenderParams) Target;
 			long lIm, lRe, lre2;
 			long lRe_start = lParams.m_lStartReal;
-			for (int lcol = lParams.m_lCount2; lcol >= 0; lcol -= lParams.m_lEndCount1)
+			for (int lcol = lParams.m_lLastColumn; lcol >= 0; lcol -= lParams.m_lColumnStep)
 			{
 				long lIm_start = lParams.m_lStartIm;
-				for (int lrow = lParams.m_lCount1; lrow >= 0; lrow--)
+				for (int lrow = lParams.m_lLastRow; lrow >= 0; lrow--)
 				{
 					lRe = lRe_start;
 					lIm = lIm_start;
