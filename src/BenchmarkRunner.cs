@@ -153,14 +153,14 @@ namespace App.Video
 		{	
 			int lMainRelease = Environment.OSVersion.Version.Major;
 			int lSubRelease = Environment.OSVersion.Version.Minor;
-			int lBuildNumber = 0;
+			int lServicePack = 0;
 			// An empty service-pack string is skipped. A string that does not parse leaves the
 			// number at 0.
 			if (Environment.OSVersion.ServicePack.Length > 1)
 			{
 				try
 				{
-					lBuildNumber = Int32.Parse (Environment.OSVersion.ServicePack.Replace ("Service Pack ", ""));
+					lServicePack = Int32.Parse (Environment.OSVersion.ServicePack.Replace ("Service Pack ", ""));
 				}
 				catch (Exception)
 				{}
@@ -168,7 +168,7 @@ namespace App.Video
 			// Packs major into bits 24-31, minor into 16-23 and the service-pack number into 8-15,
 			// each cut to a byte; the low byte is zero. Example: 6.1 with "Service Pack 1" gives
 			// 0x06010100.
-			return ((ushort)((byte)lMainRelease << 8) | (byte)lSubRelease) << 16 | (ushort)((byte)lBuildNumber << 8);
+			return ((ushort)((byte)lMainRelease << 8) | (byte)lSubRelease) << 16 | (ushort)((byte)lServicePack << 8);
 		}
 
 		public double GetResultScore ()
@@ -349,20 +349,20 @@ namespace App.Video
 			for (li = 0; li < lHandleCount; li += WaitChunkSize)
 			{
 				int lRemaining = lHandleCount - li;
-				int lUpperBound;
+				int lChunkSize;
 				if (lRemaining >= WaitChunkSize)
 				{
-					lUpperBound = WaitChunkSize;
+					lChunkSize = WaitChunkSize;
 				}
 				else
 				{
-					lUpperBound = lRemaining;
+					lChunkSize = lRemaining;
 				}
-				EventWaitHandle[] temp = new EventWaitHandle[
-					lUpperBound];
-				Array.Copy (waitHandles, li, temp, 0, lUpperBound);
+				EventWaitHandle[] lChunk = new EventWaitHandle[
+					lChunkSize];
+				Array.Copy (waitHandles, li, lChunk, 0, lChunkSize);
 				// A timeout in any chunk fails the whole wait, but every chunk is still waited for.
-				lbResult = EventWaitHandle.WaitAll (temp, timeOut) && (0 == li || lbResult);
+				lbResult = EventWaitHandle.WaitAll (lChunk, timeOut) && (0 == li || lbResult);
 			}
 			return lbResult;
 		}
